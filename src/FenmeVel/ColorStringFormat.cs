@@ -1,0 +1,9 @@
+namespace FenmeVel
+{
+	public enum ColorStringFormat
+	{
+		Hsb,
+		Rgb,
+		Hex
+	}
+}
