@@ -309,7 +309,6 @@ namespace FenmeVel.Controls
 			// 
 			this.pnlSelColor.BackColor = System.Drawing.SystemColors.ControlDark;
 			this.pnlSelColor.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.pnlSelColor.Enabled = false;
 			this.pnlSelColor.Location = new System.Drawing.Point(4, 5);
 			this.pnlSelColor.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
 			this.pnlSelColor.Name = "pnlSelColor";
