@@ -138,6 +138,8 @@ namespace FenmeVel.Controls
 			if (Width <= 2 || Height <= 2)
 				return;
 
+			if (_pickingMap != null)
+				_pickingMap.Dispose();
 			_pickingMap = new Bitmap(Width - 2, Height - 2);
 			DrawToBitmap(_pickingMap, new Rectangle(1, 1, Width - 2, Height - 2));
 		}
@@ -211,6 +213,8 @@ namespace FenmeVel.Controls
 						e.Graphics.DrawEllipse(penInvert, x - penColor.Width/2, y - penColor.Width/2,
 						                       30 + penColor.Width, 30 + penColor.Width);
 						e.Graphics.SmoothingMode = SmoothingMode.Default;
+						penInvert.Dispose();
+						penColor.Dispose();
 					}
 				}
 			}
