@@ -121,8 +121,13 @@ namespace FenmeVel.Controls
 				if (txtHex.TextLength > 0 && txtHex.Text[0] != '#')
 					txtHex.Text = "#" + txtHex.Text;
 
-				// Unparsable text throws, and the catch restores the current colour's hex.
-				SelectedColor = ColorTranslator.FromHtml(txtHex.Text);
+				// Unparsable text throws, and empty text gives Color.Empty; either way the catch
+				// restores the current colour's hex.
+				Color c = ColorTranslator.FromHtml(txtHex.Text);
+				if (c == Color.Empty)
+					throw new FormatException();
+
+				SelectedColor = c;
 			}
 			catch
 			{
