@@ -108,16 +108,16 @@ namespace FenmeVel.Controls
 			var files = e.Data.GetData(DataFormats.FileDrop) as string[];
 			if (files != null)
 			{
-				bool ok = false;
+				bool unsupported = false;
 				foreach (string file in files)
 				{
 					if (!Regex.IsMatch(file, @"(bmp|jpeg|jpg|gif|tiff|png)$", RegexOptions.IgnoreCase))
-						ok = true;
+						unsupported = true;
 				}
 
-				// ok ends true when any file lacks a listed extension, and then the whole drop is
-				// refused.
-				e.Effect = !ok ? DragDropEffects.All : DragDropEffects.None;
+				// unsupported ends true when any file lacks a listed extension, and then the whole
+				// drop is refused.
+				e.Effect = !unsupported ? DragDropEffects.All : DragDropEffects.None;
 			}
 			else
 			{
