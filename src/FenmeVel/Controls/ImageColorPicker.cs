@@ -148,9 +148,8 @@ namespace FenmeVel.Controls
 		{
 			// Grey with the colour's HSL lightness: pure red has brightness 0.5, giving (127, 127,
 			// 127).
-			int desaturatedSaturation = (int) (255*color.GetBrightness());
-			Color desaturatedColor = Color.FromArgb(desaturatedSaturation, desaturatedSaturation, desaturatedSaturation);
-			return desaturatedColor;
+			int greyLevel = (int) (255*color.GetBrightness());
+			return Color.FromArgb(greyLevel, greyLevel, greyLevel);
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
